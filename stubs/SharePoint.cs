@@ -57,7 +57,13 @@ namespace Microsoft.SharePoint
 
     public class SPField
     {
-        public SPField(string schemaXml) { SchemaXml = schemaXml; }
+        private readonly XElement schema;
+
+        public SPField(string schemaXml)
+        {
+            SchemaXml = schemaXml;
+            schema = XElement.Parse(schemaXml);
+        }
 
         public string SchemaXml { get; }
         public Guid Id => new Guid(Attribute("ID"));
@@ -65,7 +71,7 @@ namespace Microsoft.SharePoint
         public string InternalName => Attribute("Name");
         public string SourceId => Attribute("SourceID");
 
-        private string Attribute(string name) => (string)XElement.Parse(SchemaXml).Attribute(name);
+        private string Attribute(string name) => (string)schema.Attribute(name);
     }
 
     public class SPFieldLookup : SPField
