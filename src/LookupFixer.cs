@@ -61,15 +61,12 @@ namespace SelveNo.NestedTasks.WebControls
                 // get the target list
                 SPList targetList = GetTargetList();
                 // only change the lookup fields that need it
-                if (lookupField.SourceId != targetList.ID.ToString())
+                if (!Guid.TryParse(lookupField.LookupList, out Guid listId) || listId != targetList.ID)
                 {
-                    // The schema and title are read before the delete, because the field object
-                    // refers to a column that no longer exists afterwards and the new column is
+                    // The column is changed in place, keeping its id and its items' values; its new schema is
                     // built from this saved schema.
                     string Xml = lookupField.SchemaXml;
                     string filedTitle = lookupField.Title;
-                    // delete the field from the list
-                    list.Fields.Delete(lookupField.InternalName);
                     list.Update();
                     // build the xml for the new field
                     Xml = Xml.Replace(@"http://schemas.microsoft.com/sharepoint/v3", targetList.ID.ToString());
@@ -77,10 +74,7 @@ namespace SelveNo.NestedTasks.WebControls
                     // list, is replaced too, so the recreated lookup always targets the chosen
                     // list.
                     Xml = Xml.Replace(@"Self", targetList.ID.ToString());
-                    // change the Guid of the field
-                    Xml = Xml.Replace(lookupField.Id.ToString(), Guid.NewGuid().ToString());
-                    // add the fields as xml
-                    string id = list.Fields.AddFieldAsXml(Xml);
+                    lookupField.SchemaXml = Xml;
                     list.Update();
                 }
             }

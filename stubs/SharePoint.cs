@@ -44,7 +44,6 @@ namespace Microsoft.SharePoint
         private SPField Find(string name) => fields.Find(f => f.InternalName == name || f.Title == name);
         public bool ContainsField(string name) => Find(name) != null;
         public SPField this[string name] => Find(name) ?? throw new ArgumentException(name);
-        public void Delete(string internalName) => fields.RemoveAll(f => f.InternalName == internalName);
 
         public string AddFieldAsXml(string schemaXml)
         {
@@ -57,26 +56,25 @@ namespace Microsoft.SharePoint
 
     public class SPField
     {
-        private readonly XElement schema;
+        private XElement schema;
 
         public SPField(string schemaXml)
         {
             SchemaXml = schemaXml;
-            schema = XElement.Parse(schemaXml);
         }
 
-        public string SchemaXml { get; }
-        public Guid Id => new Guid(Attribute("ID"));
+        public string SchemaXml { get => schema.ToString(); set => schema = XElement.Parse(value); }
         public string Title => Attribute("DisplayName");
         public string InternalName => Attribute("Name");
         public string SourceId => Attribute("SourceID");
 
-        private string Attribute(string name) => (string)schema.Attribute(name);
+        protected string Attribute(string name) => (string)schema.Attribute(name);
     }
 
     public class SPFieldLookup : SPField
     {
         public SPFieldLookup(string schemaXml) : base(schemaXml) { }
+        public string LookupList => Attribute("List");
     }
 }
 

@@ -12,15 +12,17 @@ namespace SelveNo.NestedTasks.Tests
             SPList tasks = Program.SetUp();
             SPField before = tasks.Fields["Project"];
             string projects = SPContext.Current.Web.Lists["Projects"].ID.ToString();
+            string braced = before.SchemaXml.Replace("Self", "{" + projects + "}");
 
             Program.Load("Project", "Projects");
             SPField after = tasks.Fields["Project"];
             Assert.Equal(projects, after.SourceId);
             Assert.Contains("List=\"" + projects + "\"", after.SchemaXml);
-            Assert.NotEqual(before.Id, after.Id);
+            Assert.Same(before, after);
 
+            after.SchemaXml = braced;
             Program.Load("Project", "Projects");
-            Assert.Same(after, tasks.Fields["Project"]);
+            Assert.Equal(braced, tasks.Fields["Project"].SchemaXml);
         }
 
         [Fact]
