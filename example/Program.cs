@@ -27,7 +27,7 @@ namespace SelveNo.NestedTasks.Example
             LookupFixer fixer = new LookupFixer { LookupFieldName = lookupFieldName, TargetListName = targetListName };
             Page page = new Page();
             page.Controls.Add(fixer);
-            ((IHttpHandler)page).ProcessRequest(new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null)));
+            page.ProcessRequest(new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null)));
             return fixer;
         }
 
